@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class ReturnMenuButton : ImageButton
+{
+    /// <summary>
+    /// ボタンが押された際に呼ばれます
+    /// </summary>
+    protected override void PushProcess()
+    {
+        // Plays the decision sound and fades to stage select.
+        ScreenTransitionController.ChangeScreenState(ScreenTransitionController.ScreenState.select);
+    }
+}
