@@ -42,7 +42,8 @@ public abstract class ImageButton : MonoBehaviour
             mDownPush = JudgmentButtonArea(InputController.GetTapPosition());
         }
 
-        if (mDownPush)
+        // Counts only while the press is still held, since a release during a fade is not seen.
+        if (mDownPush && InputController.GetTap())
         {
             // While held, LongPushProcess fires every mPressTime seconds, because the counter
             // restarts after each call.
