@@ -18,7 +18,9 @@ public static class Game
 
     static Game()
     {
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid());
+        string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid());
+        Application.persistentDataPath = data;
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(data, true);
         Console.SetError(TextWriter.Null);
         Host.Boot();
         BootScreen = Host.Describe();

@@ -27,6 +27,10 @@ public class ScreenTests
         });
         Assert.Contains("sound: Put (one shot)\nsound: Put (one shot)\nsound: Destroy (one shot)\nsound: Destroy (one shot)\nsound: Move (one shot)\nsound: Title (play)\n", intro);
         Assert.Contains("logo: Logo_Loop, tap to start: shown", intro);
+        for (int i = 0; i < 5; i++)
+        {
+            Assert.True(GameObject.Find("Title/BlockBreak" + i).GetComponent<ParticleSystem>().isPlaying);
+        }
 
         Assert.Contains("logo: Logo_Start, tap to start: hidden", Game.Show(State.title));
         string skipped = Game.Do("tap 0 0", "wait 3");
@@ -75,6 +79,7 @@ public class ScreenTests
         Assert.Contains("== main: StageName1, moves 02 ==\n 4 . P . \n 3 . C . \n 2 . . . \n", first);
         Assert.Contains("result: Perfect, star", first);
         Assert.Contains("   1* (-1.3, 2.5)", Run(data, "tap 0 0\nbad line\ntap 0 0\n"));
+        Directory.Delete(data, true);
     }
 
     private static string Run(string dataHome, string input)

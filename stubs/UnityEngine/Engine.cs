@@ -174,7 +174,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        private static string sPersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity-standin");
+        private static string sPersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "unity-standin");
 
         /// <summary>
         /// The per-user data folder; the host or a test may point it elsewhere.
