@@ -47,8 +47,8 @@ public class AspectUtility : MonoBehaviour
     }
 
     /// <summary>
-    /// The rect changes only when scaleHeight is at least 1, and its width is set to scaleHeight
-    /// itself. Awake uses calcAspect, not this method.
+    /// The rect changes only when scaleHeight is at least 1, with bars left and right as in
+    /// calcAspect. Awake uses calcAspect, not this method.
     /// </summary>
     public Rect calcAspectY(float width, float height)
     {
@@ -65,9 +65,9 @@ public class AspectUtility : MonoBehaviour
         }
         else
         {
-            rect.x = (1.0f - scaleHeight) / 2.0f;
+            rect.x = (1.0f - 1.0f / scaleHeight) / 2.0f;
             rect.y = 0;
-            rect.width = scaleHeight;
+            rect.width = 1.0f / scaleHeight;
             rect.height = 1.0f;
 
             Debug.Log("1.0f以下");

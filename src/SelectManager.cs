@@ -299,6 +299,11 @@ public class SelectManager : MonoBehaviour
                   //スワイプ範囲のなかった場合
                   if (Vector2.Distance(mTapStartPos, InputController.GetTapPosition()) <= mSwipeRange)
                   {
+                        //ページを元の位置に戻す
+                        for (int i = 0; i < mPageObj.Length; i++)
+                        {
+                              mPageObj[i].position = mPagePos[i];
+                        }
                         return;
                   }
 

@@ -42,7 +42,7 @@ public class Stage : MonoBehaviour
     private const int MAX_PANEL_COUNT = 16;
     // 爆弾でこわす範囲
     private const int BOMB_BREAK_AREA = 2;
-    // 表示できるタイル数
+    // 一度に作るタイル数
     private const int TILE_COUNT = 14;
     /// <summary>
     /// Off-screen parking position for unused highlight tiles; ActiveTileReset moves every tile
@@ -300,7 +300,7 @@ public class Stage : MonoBehaviour
         }
 
         // ないににブロックがあるか判定
-        for (int i = 0; i < mStageHeight; i++)
+        for (int i = 0; i < Mathf.Max(mStageHeight, mStageWidth); i++)
 		{
             // 判定は１マス先なのでここで加算
             x1 += destX;
@@ -416,7 +416,7 @@ public class Stage : MonoBehaviour
             // 生成
             mActiveTileEffects.Add(Instantiate(tileObj, new Vector3(TILE_DEFAULT_POS, TILE_DEFAULT_POS), Quaternion.identity));
             // 生成したオブジェクトをまとめて親に子供にする
-            mActiveTileEffects[i].transform.parent = GameObject.Find(TILE_OBJECT_NAME).transform;
+            mActiveTileEffects[mActiveTileEffects.Count - 1].transform.parent = GameObject.Find(TILE_OBJECT_NAME).transform;
         }
     }
 
@@ -439,7 +439,7 @@ public class Stage : MonoBehaviour
         }
 
         // エフェクトを画面外へ
-        for (int i = 0; i < TILE_COUNT; i++)
+        for (int i = 0; i < mActiveTileEffects.Count; i++)
         {
             mActiveTileEffects[i].transform.position = new Vector3(TILE_DEFAULT_POS, TILE_DEFAULT_POS);
         }
@@ -472,8 +472,7 @@ public class Stage : MonoBehaviour
         // 指定の方向を可動域判定
         int activeCount = 0;
         // activeCount is carried through all four rays as the next free index into
-        // mActiveTileEffects. More than TILE_COUNT (14) highlights in total would go past that
-        // list.
+        // mActiveTileEffects. TileActive adds TILE_COUNT more tiles when that list runs out.
         activeCount = ActiveCheck(y,x,1,0,activeCount);
         activeCount = ActiveCheck(y,x,-1,0,activeCount);
         activeCount = ActiveCheck(y, x, 0, -1, activeCount);
@@ -559,6 +558,11 @@ public class Stage : MonoBehaviour
     private int TileActive(int y,int x,int activeCount)
     {
         mActiveTile[y][x] = true;
+        // エフェクトが足りなければ追加で作る
+        if (activeCount >= mActiveTileEffects.Count)
+        {
+            ActiveTileCreate();
+        }
         // Highlights are placed at world (x, y), not offset by this object's position.
         mActiveTileEffects[activeCount].transform.position = new Vector3(x, y);
         return activeCount + 1;

@@ -60,7 +60,7 @@ public class DataTests
     }
 
     [Fact]
-    public void EveryStageBuildsAndLightsAtMostFourteenTiles()
+    public void EveryStageBuildsAndLightsFromEachEmptyCell()
     {
         Game.Open(0);
         GameObject stageObject = GameObject.Find("Stage");
@@ -73,7 +73,7 @@ public class DataTests
             int width = Enumerable.Range(0, 10).Count(x => stage.GetBlockType(0, x) >= 0);
             int height = Enumerable.Range(0, 11).Count(y => stage.GetBlockType(y, 0) >= 0);
             Assert.InRange(height, 1, 10);
-            Assert.InRange(width, 1, height);
+            Assert.InRange(width, 1, 9);
             int[] cells = Enumerable.Range(0, width * height).Select(i => stage.GetBlockType(i / width, i % width)).ToArray();
             Assert.Contains(cells, c => c == (int)Stage.BlockType.Normal || c == (int)Stage.BlockType.Hard);
             Assert.DoesNotContain((int)Stage.BlockType.Soft, cells);
@@ -81,7 +81,6 @@ public class DataTests
             {
                 if (cells[i] == (int)Stage.BlockType.None)
                 {
-                    // More than the 14 highlight tiles would throw here.
                     stage.ActiveTileUpdate(i / width, i % width);
                 }
             }

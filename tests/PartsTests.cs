@@ -38,7 +38,7 @@ public class PartsTests
         // Against 1:2 the same screen is the wider one: bars left and right.
         AssertRect(0.0556f, 0f, 0.8889f, 1f, aspect.calcAspect(1f, 2f));
         AssertRect(0f, 0f, 1f, 1f, aspect.calcAspectY(10f, 16f));
-        AssertRect(-0.0625f, 0f, 1.125f, 1f, aspect.calcAspectY(1f, 2f));
+        AssertRect(0.0556f, 0f, 0.8889f, 1f, aspect.calcAspectY(1f, 2f));
 
         GameObject footer = GameObject.Find("Footer");
         FooterController faces = footer.GetComponent<FooterController>();

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -6,6 +7,9 @@ public class PlayTests
     private const string TWO_NORMALS = "5\n0,0,0,0,0\n0,0,0,0,0\n0,1,0,0,1\n0,0,0,0,0\n0,0,0,0,0\n";
     private const string HARD = "9\n0,0,0\n0,0,0\n0,4,0\n0,0,0\n0,0,0\n";
     private const string WALL = "1\n0,0,0,0\n0,1,0,0\n0,0,2,0\n0,0,0,0\n";
+    private const string WIDE = "1\n0,0,0,0,0,0\n0,1,1,1,1,0\n0,0,0,0,0,0\n";
+    private const string OPEN = "2\n0,0,0,0,0,0,0,0,1\n0,0,0,0,0,0,0,0,0\n0,0,0,0,0,0,0,0,0\n0,0,0,0,0,0,0,0,0\n0,0,0,0,0,0,0,0,0\n"
+        + "0,0,0,0,0,0,0,0,0\n0,0,0,0,0,0,0,0,0\n0,0,0,0,0,0,0,0,0\n0,0,0,0,0,0,0,0,0\n0,0,0,0,0,0,0,0,0\n";
     private const string BOMB = "1\n1,0,0,0,1\n0,0,0,0,0\n0,0,1,1,0\n0,1,3,0,0\n0,0,1,0,0\n1,0,0,0,1\n";
 
     public PlayTests() => Game.Boot();
@@ -28,6 +32,25 @@ public class PlayTests
             Assert.Equal(" 4 . + . . . \n 3 . . . . . \n 2 . C P + o \n 1 . . . . . \n 0 . + . . . \n", Game.Grid(moved));
             Assert.Contains("isRightBreak", GameObject.Find("ClonePlayer/Box").GetComponent<Animator>().triggers);
             Assert.DoesNotContain("result:", moved);
+        });
+        // A row slide on a stage wider than tall breaks every block up to the player.
+        Game.WithLayout(59, WIDE, () =>
+        {
+            Game.Do("tap 0 1");
+            string perfect = Game.Do("drag 0 0 5 1");
+            Assert.Equal(" 2 . . . . . . \n 1 . . . . C P \n 0 . . . . . . \n", Game.Grid(perfect));
+            Assert.Contains("result: Perfect, star", perfect);
+        });
+        // Fifteen lit cells, one more than the first batch of highlight tiles, and the turn goes on.
+        Game.WithLayout(59, OPEN, () =>
+        {
+            Game.Do("tap 0 0");
+            Transform tiles = GameObject.Find("Tiles").transform;
+            System.Func<int> shown = () => Enumerable.Range(0, tiles.childCount).Count(i => tiles.GetChild(i).position.x >= 0f);
+            Assert.Equal(15, shown());
+            string moved = Game.Do("drag 0 0 8 0");
+            Assert.Contains("moves 01", moved);
+            Assert.Equal(Game.Grid(moved).Count(c => c == '+'), shown());
         });
     }
 

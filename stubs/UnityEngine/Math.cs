@@ -159,6 +159,8 @@ namespace UnityEngine
 
         public static float Abs(float f) => MathF.Abs(f);
 
+        public static int Max(int a, int b) => Math.Max(a, b);
+
         public static float Clamp01(float value) => value < 0f ? 0f : (value > 1f ? 1f : value);
 
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
