@@ -113,7 +113,7 @@ public sealed class Audio : MonoBehaviour
     {
         // The lists are static and Awake only appends to them. If Awake runs a second time, the
         // list grows, but the fixed indexes still reach the first set of clips.
-        mBGMAudioSource.clip = mBGMClips[0];
+        mBGMAudioSource.clip = mBGMClips[(int)BGM.Title];
         mBGMAudioSource.Play();
     }
     /// <summary>
@@ -122,7 +122,7 @@ public sealed class Audio : MonoBehaviour
     [ContextMenu("メニュー曲再生")]
     public static void PlayMenuBGM()
     {
-        mBGMAudioSource.clip = mBGMClips[1];
+        mBGMAudioSource.clip = mBGMClips[(int)BGM.Menu];
         mBGMAudioSource.Play();
     }
     /// <summary>
@@ -131,7 +131,7 @@ public sealed class Audio : MonoBehaviour
     [ContextMenu("プレイ曲1再生")]
     public static void PlayPlay1BGM()
     {
-        mBGMAudioSource.clip = mBGMClips[2];
+        mBGMAudioSource.clip = mBGMClips[(int)BGM.Play1];
         mBGMAudioSource.Play();
     }
     /// <summary>
@@ -140,7 +140,7 @@ public sealed class Audio : MonoBehaviour
     [ContextMenu("プレイ曲2再生")]
     public static void PlayPlay2BGM()
     {
-        mBGMAudioSource.clip = mBGMClips[3];
+        mBGMAudioSource.clip = mBGMClips[(int)BGM.Play2];
         mBGMAudioSource.Play();
     }
     /// <summary>
@@ -149,7 +149,7 @@ public sealed class Audio : MonoBehaviour
     [ContextMenu("プレイ曲3再生")]
     public static void PlayPlay3BGM()
     {
-        mBGMAudioSource.clip = mBGMClips[4];
+        mBGMAudioSource.clip = mBGMClips[(int)BGM.Play3];
         mBGMAudioSource.Play();
     }
 
@@ -163,7 +163,7 @@ public sealed class Audio : MonoBehaviour
     {
         // PlayOneShot lets sound effects overlap on one source without replacing its clip. BGM
         // instead swaps the clip and restarts playback.
-        mSEAudioSource.PlayOneShot(mSEClips[0]);
+        mSEAudioSource.PlayOneShot(mSEClips[(int)SE.Decision]);
     }
     /// <summary>
     ///  持ち上げる音再生
@@ -171,7 +171,7 @@ public sealed class Audio : MonoBehaviour
     [ContextMenu("持ち上げる音再生")]
     public static void PlayPickSE()
     {
-        mSEAudioSource.PlayOneShot(mSEClips[1]);
+        mSEAudioSource.PlayOneShot(mSEClips[(int)SE.Pick]);
     }
     /// <summary>
     ///  置く音再生
@@ -179,7 +179,7 @@ public sealed class Audio : MonoBehaviour
     [ContextMenu("置く音再生")]
     public static void PlayPutSE()
     {
-        mSEAudioSource.PlayOneShot(mSEClips[2]);
+        mSEAudioSource.PlayOneShot(mSEClips[(int)SE.Put]);
     }
     /// <summary>
     ///  ブロック破壊音再生
@@ -187,7 +187,7 @@ public sealed class Audio : MonoBehaviour
     [ContextMenu("ブロック破壊音再生")]
     public static void PlayDestroySE()
     {
-        mSEAudioSource.PlayOneShot(mSEClips[3]);
+        mSEAudioSource.PlayOneShot(mSEClips[(int)SE.Destroy]);
     }
     /// <summary>
     ///  クリア音再生
@@ -195,7 +195,7 @@ public sealed class Audio : MonoBehaviour
     [ContextMenu("クリア音再生")]
     public static void PlayClearSE()
     {
-        mSEAudioSource.PlayOneShot(mSEClips[4]);
+        mSEAudioSource.PlayOneShot(mSEClips[(int)SE.Clear]);
     }
     /// <summary>
     ///  移動音再生
@@ -203,7 +203,7 @@ public sealed class Audio : MonoBehaviour
     [ContextMenu("移動音再生")]
     public static void PlayMoveSE()
     {
-        mSEAudioSource.PlayOneShot(mSEClips[5]);
+        mSEAudioSource.PlayOneShot(mSEClips[(int)SE.Move]);
     }
     /// <summary>
     ///  爆発音再生
@@ -211,7 +211,7 @@ public sealed class Audio : MonoBehaviour
     [ContextMenu("爆発音再生")]
     public static void PlayExplosionSE()
     {
-        mSEAudioSource.PlayOneShot(mSEClips[6]);
+        mSEAudioSource.PlayOneShot(mSEClips[(int)SE.Explosion]);
     }
     /// <summary>
     ///  キラキラ音再生
@@ -219,7 +219,7 @@ public sealed class Audio : MonoBehaviour
     [ContextMenu("キラキラ音再生")]
     public static void PlayKiraSE()
     {
-        mSEAudioSource.PlayOneShot(mSEClips[7]);
+        mSEAudioSource.PlayOneShot(mSEClips[(int)SE.KIRA]);
     }
     /// <summary>
     ///  ステージクリア音再生
@@ -227,6 +227,6 @@ public sealed class Audio : MonoBehaviour
     [ContextMenu("ステージクリア音再生")]
     public static void PlayStageClearSE()
     {
-        mSEAudioSource.PlayOneShot(mSEClips[8]);
+        mSEAudioSource.PlayOneShot(mSEClips[(int)SE.StageClear]);
     }
 }

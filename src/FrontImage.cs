@@ -92,7 +92,7 @@ public class FrontImage : MonoBehaviour
     }
 
     //指定したスピードでフェードイン（指定すればα値がstartからendまで変化）
-    public static void FadeIn(float startAlpha = 0, float endAlpha = 1, float learpSpeed = 2)
+    public static void FadeIn(float startAlpha = DEFAULT_START_ALPHA, float endAlpha = DEFAULT_END_ALPHA, float learpSpeed = DEFAULT_FADE_SPEED)
     {
         mLearpTime = 0;
         mStartAlpha = startAlpha;
@@ -102,7 +102,7 @@ public class FrontImage : MonoBehaviour
     }
 
     //指定したスピードでフェードアウト（指定すればα値がendからstartまで変化）
-    public static void FadeOut(float startAlpha = 0, float endAlpha = 1, float learpSpeed = 2)
+    public static void FadeOut(float startAlpha = DEFAULT_START_ALPHA, float endAlpha = DEFAULT_END_ALPHA, float learpSpeed = DEFAULT_FADE_SPEED)
     {
         mLearpTime = 0;
         // The two alpha values are swapped, so passing the same arguments as FadeIn runs the fade
@@ -114,7 +114,7 @@ public class FrontImage : MonoBehaviour
     }
 
     //α値だけ変わるメソッド
-    public static void ChangeBrightness(float alpha = 0.6f)
+    public static void ChangeBrightness(float alpha = DEFAULT_OFF_BRIGHTNESS)
     {
         // If a fade is running, Update overwrites this alpha on the next frame.
         mSpriteRenderer.color = new Color(IMAGE_RGB.r, IMAGE_RGB.g, IMAGE_RGB.b, alpha);

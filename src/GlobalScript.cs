@@ -6,7 +6,7 @@ public class GlobalScript : MonoBehaviour
     /// Sizes the clear-star save data, stage-name sprites and star array. Changing it makes stored
     /// save files unreadable, because ReadData rejects any file whose header count differs.
     /// </summary>
-    public static int mStageCount = 60;
+    public static int mStageCount = STAGE_COUNT;
     #region private
     private const string GLOBAL_PATH = "Global/";
     private const string AUDIO_NAME = "Audio";

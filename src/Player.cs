@@ -428,7 +428,7 @@ public class Player : MonoBehaviour
 
         // Any nonzero block type, including the -1 returned for cells off the map, counts as an
         // obstacle.
-        if (mStage.GetBlockType(moveY, moveX) != 0)
+        if (mStage.GetBlockType(moveY, moveX) != (int)Stage.BlockType.None)
         {
             return 1;
         }

@@ -123,8 +123,8 @@ public class Stage : MonoBehaviour
     // ステージ生成（CSVを読み込んで判定する）
     private void CreateStage()
     {
-         // Only Normal (1) and Bomb (4) cells count toward the clear total; Hard and Soft blocks
-         // are not counted.
+         // Only Normal and Hard cells count toward the clear total; a Hard block counts once, when
+         // its Soft form breaks. Bombs are not counted.
          int clearCount = 0;
         // まずは今あるものを消す
         for (int i = 0; i < transform.Find("Blocks").childCount; i++)
@@ -154,11 +154,11 @@ public class Stage : MonoBehaviour
                 //ブロックの数値を取得
                 int blockType = mLoadCSV.GetStageData(y, x);
 
-                if (blockType == 1)
+                if (blockType == (int)BlockType.Normal)
                 {
                     clearCount++;
                 }
-                if (blockType == 4)
+                if (blockType == (int)BlockType.Hard)
                 {
                     clearCount++;
                 }
@@ -226,7 +226,7 @@ public class Stage : MonoBehaviour
         if (type == BlockType.Hard)
         {
             //ステータス置き換え
-            mStageData[y1][x1].mBlockType = 5;
+            mStageData[y1][x1].mBlockType = (int)BlockType.Soft;
 
             // エフェクト
             Instantiate(mChocoBreak, new Vector2(x1, y1), Quaternion.identity);
@@ -253,8 +253,8 @@ public class Stage : MonoBehaviour
         // 爆弾ブロックなら巻き込んで壊す
         if (bombFlag)
         {
-            // A bomb returns here without calling ClearCount, although CreateStage counted bombs
-            // toward the total.
+            // A bomb returns here without calling ClearCount, since CreateStage does not count
+            // bombs toward the total.
             BombDestroy(y1, x1);
             Instantiate(mBombBreak, new Vector2(x1, y1), Quaternion.identity);
             return;
@@ -538,9 +538,9 @@ public class Stage : MonoBehaviour
                     {
                         break;
                     }
-                    // This runs only when blockType is Wall or Hard, so the stored type is never 0
-                    // here.
-                    if (mStageData[y][x].mBlockType == 0)
+                    // This runs only when blockType is Wall or Hard, so the stored type is never
+                    // None here.
+                    if (mStageData[y][x].mBlockType == (int)BlockType.None)
                     {
                         activeCount = TileActive(y + countY, x + countX, activeCount);
                         break;

@@ -46,7 +46,7 @@ public class StageSelectButton : ImageButton
       private void ChangeSprite()
       {
             // Numbers up to 60 load their own icon; higher numbers show Stage_0 tinted gray.
-            if (mStageNum <= 60)
+            if (mStageNum <= GlobalScript.mStageCount)
             {
                   mSpriteRenderer.sprite = Resources.Load<Sprite>("StageIcon/Stage_" + (mStageNum));
                   mSpriteRenderer.color = Color.white;
