@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public abstract class ImageButton : MonoBehaviour
 {
-    [SerializeField] protected ImageButton.buttonType mButtonType;
+    [SerializeField] protected buttonType mButtonType;
     [SerializeField] protected float mPressTime = 1;
     [SerializeField, Header("これはButtonTypeがCircleの時使用します")] protected float mToPushDistance;
     [SerializeField, Header("これはButtonTypeがSquareの時使用します")] protected Vector2 mButtonSize;

@@ -468,7 +468,7 @@ public class Player : MonoBehaviour
         if (isDraw && !isClone && isOneStraight)
         {
             mArrow.transform.position = mClonePlayer.transform.position;
-            var directionVector = ((Vector2)new Vector2(Mathf.RoundToInt(transform.localPosition.x), Mathf.RoundToInt(transform.localPosition.y)) - new Vector2(mClonePlayerX, mClonePlayerY)).normalized;
+            var directionVector = (new Vector2(Mathf.RoundToInt(transform.localPosition.x), Mathf.RoundToInt(transform.localPosition.y)) - new Vector2(mClonePlayerX, mClonePlayerY)).normalized;
             // The arrow sprite faces +x, so it is rotated from Vector3.right to the slide
             // direction.
             mArrow.transform.rotation = Quaternion.FromToRotation(Vector3.right, directionVector);

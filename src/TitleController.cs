@@ -17,14 +17,14 @@ public class TitleController : MonoBehaviour
       private GameObject mTapToStartBack;
       private IEnumerator mMotionTimingRoutine;
       private bool mAnimationEnd;
-      private ParticleSystem[] mBlockBreakEffect = new ParticleSystem[BLOCk_BREAK_EFFECT_NUM];
+      private ParticleSystem[] mBlockBreakEffect = new ParticleSystem[BLOCK_BREAK_EFFECT_NUM];
       private const string TAP_TO_START_PATH = "TapToStart";
       private const string TAP_TO_START_BACK_PATH = "TapToStartBack";
       private const string LOG_ANIMATION_PATH = "Hakokun2_Control/Hakokun2";
       private const string LOG_START_ANIMATION_NAME = "Logo_Start";
       private const string LOG_LOOP_ANIMATION_NAME = "Logo_Loop";
       private const string BLOCK_BREAK_EFFECT_PATH = "BlockBreak";
-      private const int BLOCk_BREAK_EFFECT_NUM = 5;
+      private const int BLOCK_BREAK_EFFECT_NUM = 5;
       private const int BLOCK_BREAK_EFFECT_FIRST_NUM = 2;
       private const float CAN_TAP_TIME = 4.0f;
       private const float PUT_TIME_FIRST = 0.6f;
@@ -35,13 +35,13 @@ public class TitleController : MonoBehaviour
 
       private void Awake()
       {
-            mLogAnimationRoot = base.transform.Find(LOG_ANIMATION_PATH).gameObject;
+            mLogAnimationRoot = transform.Find(LOG_ANIMATION_PATH).gameObject;
             mRoot = Parts.RootGetChild(mLogAnimationRoot);
-            mTapToStart = base.transform.Find(TAP_TO_START_PATH).gameObject;
-            mTapToStartBack = base.transform.Find(TAP_TO_START_BACK_PATH).gameObject;
+            mTapToStart = transform.Find(TAP_TO_START_PATH).gameObject;
+            mTapToStartBack = transform.Find(TAP_TO_START_BACK_PATH).gameObject;
             for (int i = 0; i < mBlockBreakEffect.Length; i++)
             {
-                  mBlockBreakEffect[i] = base.transform.Find(BLOCK_BREAK_EFFECT_PATH + i).GetComponent<ParticleSystem>();
+                  mBlockBreakEffect[i] = transform.Find(BLOCK_BREAK_EFFECT_PATH + i).GetComponent<ParticleSystem>();
             }
             // Registered before the first play, so the end of the start animation switches to the
             // loop.
@@ -107,7 +107,7 @@ public class TitleController : MonoBehaviour
             }
             Audio.PlayDestroySE();
             yield return new WaitForSeconds(EXPLOSION_TIME_SECOND);
-            for(int i = BLOCK_BREAK_EFFECT_FIRST_NUM; i < BLOCk_BREAK_EFFECT_NUM; i++)
+            for(int i = BLOCK_BREAK_EFFECT_FIRST_NUM; i < BLOCK_BREAK_EFFECT_NUM; i++)
             {
                   mBlockBreakEffect[i].Play();
             }
