@@ -50,7 +50,7 @@ public class Player : MonoBehaviour
     private bool mDestroy;
     private GlobalScript.Direction mCloneMoveDirection = GlobalScript.Direction.Left;
 
-    private float mFrameCount;
+    private float mWaitTime;
     private int mPlayerX;
     private int mPlayerY;
     private int mClonePlayerX;
@@ -70,7 +70,7 @@ public class Player : MonoBehaviour
     private void OnEnable()
     {
         mDestroy = false;
-        mFrameCount = 0f;
+        mWaitTime = 0f;
         mPlayerState = PlayerState.First;
         mNextState = PlayerState.None;
         mCloneMoveDirection = GlobalScript.Direction.Left;
@@ -194,8 +194,8 @@ public class Player : MonoBehaviour
     private void PlayerStateWait()
     {
         // The timer counts down in seconds, using fixedDeltaTime.
-        mFrameCount -= Time.fixedDeltaTime;
-        if (mFrameCount <= 0f)
+        mWaitTime -= Time.fixedDeltaTime;
+        if (mWaitTime <= 0f)
         {
             mPlayerState = mNextState;
         }
@@ -214,7 +214,7 @@ public class Player : MonoBehaviour
             mClonePlayerAnimator.StartBreakAnimation(mCloneMoveDirection);
         }
 
-        mFrameCount = BREAK_WAIT_TIME;
+        mWaitTime = BREAK_WAIT_TIME;
         mPlayerState = PlayerState.Wait;
         mNextState = PlayerState.BreakEnd;
     }
@@ -296,7 +296,7 @@ public class Player : MonoBehaviour
             // The slide direction comes from the clone's cell and the player's cell. If they do
             // not share a row or column, it falls back to Left.
             mCloneMoveDirection = DirectionChange(mClonePlayerY, mClonePlayerX, mPlayerY, mPlayerX);
-            mFrameCount = MOVE_WAIT_TIME;
+            mWaitTime = MOVE_WAIT_TIME;
             mPlayerState = PlayerState.Wait;
             mNextState = PlayerState.Move;
             mStage.ActiveTileReset();
